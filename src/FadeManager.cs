@@ -88,7 +88,7 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
         TransScene(scene, interval, interval, isNowLoading);
     }
 
-    public void LoadLevel(string scene, float fadeOutInterval, float fadeInInterval, string hex, bool isNowLoading)
+    public void LoadLevel(string scene, float fadeOutInterval, float fadeInInterval, string hex, bool isNowLoading = false)
     {
         SetColor(hex);
         TransScene(scene, fadeOutInterval, fadeInInterval, isNowLoading);

@@ -25,6 +25,12 @@ public class GameTimer : SingletonMonoBehaviour<GameTimer>
 		}
 	}
 
+	void Update() {
+		if (Input.GetMouseButtonDown(0)) {
+			tapCount++;
+		}
+	}
+
     /// <summary>
     /// Counts from startTime, so StartTimer must run first; started at 10.0 and stopped at 25.5
     /// adds 15.5.

@@ -25,6 +25,7 @@ public class SaveManager : MonoBehaviour {
         saveData.dateTime = date;
 
         saveData.gameTime = GameTimer.Instance.GetTotalTime();
+        saveData.tapCount = GameTimer.Instance.tapCount;
         saveData.sceneName = SceneManager.GetActiveScene().name;
         saveData.difficulty = FlagManager.Instance.saveData.difficulty;
         saveData.flags = FlagManager.Instance.flags;
@@ -32,6 +33,8 @@ public class SaveManager : MonoBehaviour {
         saveData.itemList = ItemManager.Instance.itemList;
         saveData.eventObjects = ObjectPositionManager.Instance.eventObjects;
         saveData.cameraPosition = new CameraPosition(Camera.main);
+        CameraManager cameraManager = FindObjectOfType<CameraManager>();
+        if (cameraManager != null) saveData.camera = cameraManager.currentCameraName;
         saveData.soundDataList = SoundManager.Instance.GetSoundDataList();
         saveData.filmColor = ColorUtility.ToHtmlStringRGBA(Camera.main.GetComponentInChildren<SpriteRenderer>().color);
 

@@ -1,12 +1,15 @@
 /*
- * Tracks whether this child trigger is touching a Wall-tagged collider. Any collider named like
- * its own parent is ignored.
+ * A character's side trigger. Tracks whether it is touching a Wall-tagged collider, and keeps the
+ * OnEvent components of what it touches now so the character can check them. Any collider named
+ * like its own parent is ignored.
  */
 using UnityEngine;
+using System.Collections.Generic;
 
-public class ChildCollider : MonoBehaviour
+public class WallCollider : MonoBehaviour
 {
     public bool isCollision = false;
+    public List<OnEvent> onEvents = new List<OnEvent>();
     
     private void OnTriggerEnter2D(Collider2D collider)
     {
@@ -14,6 +17,7 @@ public class ChildCollider : MonoBehaviour
             if (collider.gameObject.tag == "Wall") {
                 this.isCollision = true;
             }
+            this.onEvents.AddRange(collider.GetComponents<OnEvent>());
         }
     }
 
@@ -23,6 +27,9 @@ public class ChildCollider : MonoBehaviour
         if (collider.gameObject.name != this.transform.parent.name) {
             if (collider.gameObject.tag == "Wall") {
                 this.isCollision = false;
+            }
+            foreach (OnEvent onEvent in collider.GetComponents<OnEvent>()) {
+                this.onEvents.Remove(onEvent);
             }
         }
     }

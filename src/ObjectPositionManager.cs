@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+//イベントオブジェクトの位置関係をシーンをまたいで保持するクラス
+public class ObjectPositionManager : SingletonMonoBehaviour<ObjectPositionManager>
+{
+    // キーはシーン名 + オブジェクト名
+    public Dictionary<string, Position_Angle> eventObjects = new Dictionary<string, Position_Angle>();
+
+    void Awake()
+    {
+        if (ObjectPositionManager.Instance == this)
+        {
+            DontDestroyOnLoad(gameObject);
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+
+    public void SetEventObject(string key, Position_Angle pa)
+    {
+        eventObjects[key] = pa;
+    }
+}
