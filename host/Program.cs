@@ -9,6 +9,8 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -33,6 +35,10 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
+            if (Console.IsInputRedirected)
+            {
+                Console.WriteLine("> " + line);
+            }
             commands.Run(line).ForEach(Console.WriteLine);
         }
         return 0;
@@ -44,6 +50,7 @@ public sealed class Commands
 {
     readonly Dictionary<Text, string> shown = new Dictionary<Text, string>();
     string scene = string.Empty;
+    string player = string.Empty;
     Vector2 pointer = new Vector2(540, 960);
 
     public Commands(string firstScene)
@@ -94,7 +101,7 @@ public sealed class Commands
                     Step(1);
                     break;
                 case "wait": Wait(Number(w[1])); break;
-                case "click": Click(string.Join(" ", w.Skip(1))); Step(1); break;
+                case "click": Click(string.Join(" ", w.Skip(1))); break;
                 case "call":
                     object result = Call(w[1], w[2], w.Skip(3).ToArray());
                     if (result != null)
@@ -104,7 +111,8 @@ public sealed class Commands
                     Step(1);
                     break;
                 case "load": SceneManager.LoadSceneAsync(w[1]); Step(1); break;
-                default: output.Add("? commands: keydown K | keyup K | key K [s] | press X Y | move X Y | release | tap [X Y] | wait S | click NAME | call OBJECT METHOD [ARGS] | load SCENE | quit"); break;
+                case "show": output.Add(Show(Find(w[1]))); break;
+                default: output.Add("? commands: keydown K | keyup K | key K [s] | press X Y | move X Y | release | tap [X Y] | wait S | click NAME | call OBJECT METHOD [ARGS] | load SCENE | show OBJECT | quit"); break;
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidOperationException || e is MissingMethodException)
@@ -124,13 +132,18 @@ public sealed class Commands
         Engine.Objects.Where(g => g.name == name).OrderByDescending(g => g.activeInHierarchy).FirstOrDefault()
         ?? throw new ArgumentException("no object " + name);
 
-    /// <summary>ボタンをその名前か表示している文字で押す (onClick が走る、タップと同じ)</summary>
+    /// <summary>ボタンをその名前か表示している文字でタップする (ポインタを押して離し、onClick が走る)</summary>
     static void Click(string nameOrText)
     {
         Button button = Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Button>())
             .FirstOrDefault(b => b != null && (b.name == nameOrText || b.GetComponentsInChildren<Text>().Any(t => t.text == nameOrText)))
             ?? throw new ArgumentException("no button " + nameOrText);
-        button.onClick.Invoke();
+        EventSystem.current.target = button.gameObject;
+        Input.PressPointer(button.transform.position);
+        Step(1);
+        Input.ReleasePointer();
+        Step(1);
+        EventSystem.current.target = null;
     }
 
     /// <summary>名前のオブジェクトの公開メソッドを、引数をその型に直して呼ぶ (ボタンやイベントトリガーと同じ)</summary>
@@ -158,6 +171,15 @@ public sealed class Commands
         return Activator.CreateInstance(type);
     }
 
+    /// <summary>画面に出ないものを見る: 有効か、位置・向き・大きさ、色</summary>
+    static string Show(GameObject g)
+    {
+        Transform t = g.transform;
+        string s = g.name + (g.activeInHierarchy ? " active" : " inactive") + " position " + t.localPosition + " angles " + t.localEulerAngles + " scale " + t.localScale;
+        Color? color = g.GetComponent<Graphic>()?.color ?? g.GetComponent<SpriteRenderer>()?.color ?? g.GetComponent<MeshRenderer>()?.sharedMaterials[0].color;
+        return s + (color == null ? string.Empty : " color " + ColorUtility.ToHtmlStringRGBA(color.Value));
+    }
+
     /// <summary>前の報告から変わったもの: 文字、シーン、代役の記録</summary>
     public List<string> Report()
     {
@@ -179,6 +201,13 @@ public sealed class Commands
                 }
             }
         }
+        MyCharacterController walker = Object.FindObjectsOfType<MyCharacterController>().FirstOrDefault(c => c.isPlayer);
+        string now = walker == null ? string.Empty : walker.transform.localPosition + " " + walker.dirState + (walker.isRun ? " run" : string.Empty);
+        if (now != player && walker != null)
+        {
+            output.Add("[Player] " + now);
+        }
+        player = now;
         output.AddRange(Debug.Drain());
         return output;
     }

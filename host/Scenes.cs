@@ -470,6 +470,9 @@ public static class Scenes
     static void BilliardScene()
     {
         Kit kit = CutSceneKit();
+        GameObject camera = Obj("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
         Ui("Table", kit.canvas, 0, 0, 800, 1200);
         Ui("Hole1", kit.canvas, -300, 500, 150, 150);
         Ui("Hole2", kit.canvas, 300, 500, 150, 150);

@@ -243,7 +243,7 @@ public class MyCharacterController : MonoBehaviour {
                 Check(string.Empty);
             }
             if (Input.GetKeyDown(KeyCode.R)) {
-                SwitchRun(!isRun);
+                SwitchRun(isRun);
             }
         }
 

@@ -95,6 +95,9 @@ namespace UnityEngine.EventSystems
 
         GameObject hovered, pressed;
 
+        /// <summary>ホスト用: ボタンを名前で押すとき、当たり判定の代わりにこのオブジェクトを押す</summary>
+        public GameObject target;
+
         /// <summary>点を含む有効な Image と Text を、上に描かれるもの (階層の後ろ、sortingOrder の高い Canvas) から順に返す</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
@@ -129,7 +132,7 @@ namespace UnityEngine.EventSystems
             PointerEventData data = new PointerEventData(this) { position = Input.mousePosition };
             List<RaycastResult> results = new List<RaycastResult>();
             RaycastAll(data, results);
-            GameObject top = results.Count > 0 ? results[0].gameObject : null;
+            GameObject top = target ?? (results.Count > 0 ? results[0].gameObject : null);
             if (Input.touchScreen && !Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0)) top = null;
             if (top != hovered)
             {
