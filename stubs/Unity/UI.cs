@@ -126,6 +126,17 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
+        // 離すときは Unity と同じく、受け手を持ついちばん近いオブジェクトの受け手すべてへ配る
+        static T[] Handlers<T>(GameObject g) where T : class
+        {
+            for (Transform t = g?.transform; t != null; t = t.parent)
+            {
+                T[] h = t.gameObject.GetComponents<T>();
+                if (h.Length > 0) return h;
+            }
+            return new T[0];
+        }
+
         // ポインタの入る・出る・押す・離す・クリックを、いちばん上のものとその親へ配る
         internal void Process()
         {
@@ -147,7 +158,7 @@ namespace UnityEngine.EventSystems
             }
             if (Input.GetMouseButtonUp(0) && pressed)
             {
-                Handler<IPointerUpHandler>(pressed)?.OnPointerUp(data);
+                foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(pressed)) h.OnPointerUp(data);
                 Button button = Handler<Button>(pressed);
                 if (button != null && button.interactable && button == Handler<Button>(top)) button.onClick.Invoke();
                 pressed = null;
