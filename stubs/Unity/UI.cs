@@ -126,7 +126,7 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        // 離すときは Unity と同じく、受け手を持ついちばん近いオブジェクトの受け手すべてへ配る
+        // Unity と同じく、受け手を持ついちばん近いオブジェクトの受け手すべてへ配る
         static T[] Handlers<T>(GameObject g) where T : class
         {
             for (Transform t = g?.transform; t != null; t = t.parent)
@@ -147,14 +147,14 @@ namespace UnityEngine.EventSystems
             if (Input.touchScreen && !Input.GetMouseButton(0) && !Input.GetMouseButtonUp(0)) top = null;
             if (top != hovered)
             {
-                if (hovered) Handler<IPointerExitHandler>(hovered)?.OnPointerExit(data);
+                if (hovered) foreach (IPointerExitHandler h in Handlers<IPointerExitHandler>(hovered)) h.OnPointerExit(data);
                 hovered = top;
-                if (top) Handler<IPointerEnterHandler>(top)?.OnPointerEnter(data);
+                if (top) foreach (IPointerEnterHandler h in Handlers<IPointerEnterHandler>(top)) h.OnPointerEnter(data);
             }
             if (Input.GetMouseButtonDown(0))
             {
                 pressed = top;
-                if (top) Handler<IPointerDownHandler>(top)?.OnPointerDown(data);
+                if (top) foreach (IPointerDownHandler h in Handlers<IPointerDownHandler>(top)) h.OnPointerDown(data);
             }
             if (Input.GetMouseButtonUp(0) && pressed)
             {
