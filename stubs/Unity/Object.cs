@@ -98,10 +98,10 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.pendingDestroy);
         public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.pendingDestroy);
         public T[] GetComponents<T>() => components.Where(c => !c.pendingDestroy).OfType<T>().ToArray();
-        // 自分の部品は自分が隠れていても返す (隠れた子は探さない)
-        public T GetComponentInChildren<T>() => GetComponents<T>().Concat(GetComponentsInChildren<T>()).FirstOrDefault();
+        // 自分の部品は自分が隠れていても返し、子は有効なものだけを探す
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() =>
-            transform.Tree().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
+            GetComponents<T>().Concat(transform.Tree().Skip(1).Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.GetComponents<T>())).ToArray();
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
