@@ -1,9 +1,7 @@
 // Unity のシーンの代わり: sceneLoaded を受けて、そのシーンのオブジェクトをプロジェクトのクラスで組み立て、
 // シーンが与えるフィールドの値とボタンのつながりを入れる。絵は空の Sprite。
-using System.Collections.Generic;
 using System.Linq;
 using NendUnityPlugin.AD.Native;
-using SpicyPixel.Threading;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -268,7 +266,7 @@ public static class Scenes
         return g;
     }
 
-    static MyCharacterController Room(string scene, string[] opening, string[] openingFlag, int[] openingValue, Kit kit)
+    static MyCharacterController Room(string[] opening, string[] openingFlag, int[] openingValue, Kit kit)
     {
         GameObject camera = Obj("Main Camera", null, 0, 0);
         camera.tag = "MainCamera";
@@ -430,7 +428,7 @@ public static class Scenes
     static void Heya()
     {
         Kit kit = CutSceneKit();
-        Room("heya", new[] { "Opening" }, new[] { "opening" }, new[] { 0 }, kit);
+        Room(new[] { "Opening" }, new[] { "opening" }, new[] { 0 }, kit);
         GameObject e = kit.eventObjects;
         Event(Thing("Desk", e, 0, 3, true), "T", ("Desk", "", "deskChecked", 0), ("DeskAgain", "", "deskChecked", 1));
         Event(Thing("Shelf", e, -3, 3, true), "T", ("Memo", "", "", 0));
@@ -457,7 +455,7 @@ public static class Scenes
     static void Yuugisitu()
     {
         Kit kit = CutSceneKit();
-        MyCharacterController player = Room("yuugisitu", new string[0], new string[0], new int[0], kit);
+        MyCharacterController player = Room(new string[0], new string[0], new int[0], kit);
         GameObject e = kit.eventObjects;
         Event(Thing("BilliardTable", e, 0, 3, true), "T", ("Billiard", "", "", 0));
         Event(Thing("Locker", e, 3, 3, true), "T", ("Locker", "", "", 0));

@@ -9,13 +9,10 @@ public class MySceneManager : SingletonMonoBehaviour<MySceneManager>
 
     void Awake()
     {
-        if (MySceneManager.Instance == this)
+        // 2つ目は CheckInstance が削除する
+        if (CheckInstance())
         {
             DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
         }
     }
 

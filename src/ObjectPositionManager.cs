@@ -9,13 +9,10 @@ public class ObjectPositionManager : SingletonMonoBehaviour<ObjectPositionManage
 
     void Awake()
     {
-        if (ObjectPositionManager.Instance == this)
+        // 2つ目は CheckInstance が削除する
+        if (CheckInstance())
         {
             DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
         }
     }
 
