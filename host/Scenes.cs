@@ -443,6 +443,10 @@ public static class Scenes
         GameObject water = Thing("Water", e, -2, -2, false);
         water.tag = "Water";
 
+        EventSkip skip = Obj("EventSkip", kit.canvas).AddComponent<EventSkip>();
+        skip.sceneName = "yuugisitu";
+        Btn("Skip", kit.canvas, 400, 850, "スキップ", skip.Skip);
+
         Lock dial = Obj("Lock", kit.canvas).AddComponent<Lock>();
         dial.cutScene = kit.cutScene;
         dial.cutSceneName = "LockOpen";

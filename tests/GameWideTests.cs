@@ -88,13 +88,10 @@ public class GameWideTests : GameTest
         MyCharacterController player = Get<MyCharacterController>("Player");
         Assert.Equal((1f, 2f, MyCharacterController.DirState.Left, true), (player.transform.localPosition.x, player.transform.localPosition.y, player.dirState, player.isRun));
 
-        SoundManager.Instance.PlayBGM("eating", true);
-        EventSkip skip = new GameObject("Skip").AddComponent<EventSkip>();
-        skip.sceneName = "heya";
-        skip.Skip();
-        Run("wait 1.1");
-        Assert.True(Logged("[BGM] stop eating"));
-        Assert.Equal("heya", Scene);
+        Run("load heya", "wait 2");
+        Run("click Skip", "wait 1.1");
+        Assert.True(Logged("[BGM] stop room"));
+        Assert.Equal("yuugisitu", Scene);
     }
 
     [Fact]
