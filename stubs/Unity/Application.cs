@@ -53,7 +53,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { lock (lines) lines.Add(message?.ToString()); }
-        public static void LogWarning(object message) => Log("Warning: " + message);
         public static void LogError(object message) => Log("Error: " + message);
     }
 

@@ -77,7 +77,6 @@ namespace UnityEngine
         public float speed = 1;
         public string state = string.Empty;
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void Play(string stateName) => state = stateName;
         public void Stop() => speed = 0;
     }

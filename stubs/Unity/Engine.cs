@@ -201,12 +201,12 @@ namespace UnityEngine
         internal static void CallWith(Component target, string name, object value)
         {
             MethodInfo method = FindMethod(target.GetType(), name, 1);
-            if (method != null && method.GetParameters().Length == 1) Invoke(target, method, value, true);
+            if (method != null && method.GetParameters().Length == 1) Invoke(target, method, value);
         }
 
-        internal static object Call(Component target, string name) => Invoke(target, FindMethod(target.GetType(), name, 0), null, false);
+        internal static object Call(Component target, string name) => Invoke(target, FindMethod(target.GetType(), name, 0), null);
 
-        static object Invoke(Component target, MethodInfo method, object value, bool hasValue)
+        static object Invoke(Component target, MethodInfo method, object value)
         {
             if (method == null) return null;
             object[] args = null;
@@ -234,7 +234,7 @@ namespace UnityEngine
                 MethodInfo method = FindMethod(m.GetType(), name, hasValue ? 1 : 0);
                 if (method == null) continue;
                 received = true;
-                Invoke(m, method, value, hasValue);
+                Invoke(m, method, value);
             }
             if (!received) Debug.LogError("SendMessage " + name + " has no receiver!");
         }

@@ -40,7 +40,6 @@ namespace UnityEngine.UI
     {
         public sealed class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public bool interactable = true;
     }
 
     public sealed class Slider : Behaviour
@@ -160,7 +159,7 @@ namespace UnityEngine.EventSystems
             {
                 foreach (IPointerUpHandler h in Handlers<IPointerUpHandler>(pressed)) h.OnPointerUp(data);
                 Button button = Handler<Button>(pressed);
-                if (button != null && button.interactable && button == Handler<Button>(top)) button.onClick.Invoke();
+                if (button != null && button == Handler<Button>(top)) button.onClick.Invoke();
                 pressed = null;
             }
         }
