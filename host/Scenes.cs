@@ -461,7 +461,7 @@ public static class Scenes
         Kit kit = CutSceneKit();
         MyCharacterController player = Room(new string[0], new string[0], new int[0], kit);
         GameObject e = kit.eventObjects;
-        Event(Thing("BilliardTable", e, 0, 3, true), "T", ("Billiard", "", "", 0));
+        Event(Thing("BilliardTable", e, 0, 3, true), "T", ("Billiard", "", "OwlHeadChasing", 0));
         Event(Thing("Locker", e, 3, 3, true), "T", ("Locker", "", "", 0));
         Event(Thing("Exit", e, 0, -3.5f, false), "B", ("Exit", "", "endingShown", 0), ("GoTitle", "", "endingShown", 1));
         Event(Thing("BackDoor", e, -3.5f, 0, false), "L", ("BackDoor", "", "", 0));

@@ -572,6 +572,7 @@ public class CutScene : MonoBehaviour
                     GameObject button = chooseCanvas.transform.GetChild(i - 2).gameObject;
                     button.SetActive(true);
 
+                    button.GetComponent<Button>().onClick.RemoveAllListeners();
                     button.GetComponent<Button>().onClick.AddListener(() => ChooseStart(values[temp + 1]));
 
                     Transform child = button.transform.GetChild(0);

@@ -239,6 +239,7 @@ public class EventText : MonoBehaviour
 
     public void NextLine()
     {
+        currentLine++;
         if (currentLine < scenarios.Length)
         {
             SetNextLine();

@@ -49,6 +49,7 @@ public class SaveManager : MonoBehaviour {
 
         // ゲームタイマーにロードしたデータを入れる
         GameTimer.Instance.totalTime = saveData.gameTime;
+        GameTimer.Instance.StartTimer();
         GameTimer.Instance.tapCount = saveData.tapCount;
 
         // フラグにロードしたデータを入れる

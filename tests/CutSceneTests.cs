@@ -61,6 +61,14 @@ public class CutSceneTests : GameTest
     }
 
     [Fact]
+    public void ASecondChooseRunsOnlyItsOwnChoice()
+    {
+        Start("heya");
+        Run("wait 1", "tap", "tap", "tap", "wait 0.5", "key W 2", "key D 1.5", "wait 0.2", "key W", "key Space", "wait 1.3", "click いいえ", "wait 1.5", "key Space", "wait 1.3");
+        Assert.Single(Run("click はい"), l => l == "[Sound] ok");
+    }
+
+    [Fact]
     public void AutoTextLetsTheScriptRunOn()
     {
         Start("heya");
@@ -68,6 +76,16 @@ public class CutSceneTests : GameTest
         Assert.Equal("一行目\n二行目\n", TextOf("Message"));
         Assert.Equal(1, Flag("opening"));
         Assert.True(Player.isControl);
+    }
+
+    [Fact]
+    public void NextLineShowsTheNextPageThenClosesTheText()
+    {
+        Start("heya");
+        Run("wait 1", "call CutScene Text TEXT:,AUTO,一枚目,二枚目", "call CutScene Text TEXT:,NextLine", "wait 1");
+        Assert.Equal("二枚目\n", TextOf("Message"));
+        Run("call CutScene Text TEXT:,NextLine");
+        Assert.False(Find("EventText").activeSelf);
     }
 
     [Fact]

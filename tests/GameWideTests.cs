@@ -217,6 +217,16 @@ public class GameWideTests : GameTest
     }
 
     [Fact]
+    public void ALoadedGameTimesFromTheLoad()
+    {
+        Start("heya");
+        GameTimer.Instance.StartTimer();
+        GameTimer.Instance.totalTime = 26;
+        Run("call SaveManager MySave 2", "load TitleMenu", "wait 30", "call SoundManager MyLoad 2", "wait 3");
+        Assert.InRange(GameTimer.Instance.GetTotalTime(), 29f, 30f);
+    }
+
+    [Fact]
     public void AnUnsavedSlotIsEmptyAndUnsavedSettingsAreTheDefaults()
     {
         Start("TitleMenu");

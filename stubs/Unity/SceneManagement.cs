@@ -62,6 +62,7 @@ namespace UnityEngine.Events
     {
         UnityAction listeners;
         public void AddListener(UnityAction call) => listeners += call;
+        public void RemoveAllListeners() => listeners = null;
         public void Invoke() => listeners?.Invoke();
     }
 }
