@@ -68,6 +68,7 @@ public class Billiard : MonoBehaviour
                             this.isHole = true;
                             this.isCorrect = true;
                             this.Release();
+                            break;
                         } else if (this.raycastResults[i].gameObject.name.IndexOf("Hole") != -1) {
                             this.isHole = true;
                             this.isCorrect = false;

@@ -215,7 +215,9 @@ public class CutScene : MonoBehaviour
     {
         if (isStart == true)
         {
-            for (int i = cutSceneCount; i < cutScenes.Count; i++)
+            // 途中で別のカットシーンが始まったら、前のカットシーンの残りは流さない
+            List<List<List<string>>> playing = cutScenes;
+            for (int i = cutSceneCount; i < cutScenes.Count && cutScenes == playing; i++)
             {
                 float waitTime = float.Parse(cutScenes[i][0][1]);
                 if (time >= waitTime)
@@ -225,7 +227,7 @@ public class CutScene : MonoBehaviour
                     try
                     {
                         // リストのデータを再生
-                        for (int ii = 1; ii < cutScenes[i].Count; ii++)
+                        for (int ii = 1; ii < cutScenes[i].Count && cutScenes == playing; ii++)
                         {
                             string tag = cutScenes[i][ii][0];
 
@@ -268,7 +270,7 @@ public class CutScene : MonoBehaviour
             Vector3 tempRotation = rotateAroundObj.transform.eulerAngles;
             if (tempRotation.z <= rotateAroundTop && rotateAroundObj.transform.eulerAngles.z >= rotateAroundBottom)
             {
-                transform.eulerAngles = new Vector3(0, 0, (rotateAroundTop + rotateAroundBottom) / 2);
+                rotateAroundObj.transform.eulerAngles = new Vector3(0, 0, (rotateAroundTop + rotateAroundBottom) / 2);
                 isRotateAround = false;
             }
         }
@@ -439,11 +441,11 @@ public class CutScene : MonoBehaviour
                     flagvalue = 0;
                     if (values[4] == "++")
                     {
-                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] + 1;
+                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] + 1;
                     }
                     else if (values[4] == "--")
                     {
-                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] - 1;
+                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] - 1;
                     }
                     else
                     {
@@ -459,11 +461,11 @@ public class CutScene : MonoBehaviour
                     flagvalue = 0;
                     if (values[4] == "++")
                     {
-                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] + 1;
+                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] + 1;
                     }
                     else if (values[4] == "--")
                     {
-                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[1]] - 1;
+                        flagvalue = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] - 1;
                     }
                     else
                     {
@@ -1318,6 +1320,7 @@ public class CutScene : MonoBehaviour
                 if (values[i] == string.Empty)
                 {
                     values.RemoveAt(i);
+                    i--;
                 }
             }
 

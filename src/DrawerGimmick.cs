@@ -20,7 +20,7 @@ public class DrawerGimmick : MonoBehaviour {
 	void Update () {
 		if (isButtonDown) {
 			if (Application.platform == RuntimePlatform.Android) {
-				if (Input.GetTouch(0).phase == TouchPhase.Ended) {
+				if (Input.GetTouch(0).phase == TouchPhase.Ended || Input.GetTouch(0).phase == TouchPhase.Canceled) {
 					SoundManager.Instance.PlaySE("close09");
 					iTween.MoveTo(gameObject, iTween.Hash("position", new Vector3(initPos.x, initPos.y, initPos.z), "time", 0.01f, "islocal",
 						true, "easeType", "easeInOutQuad"));

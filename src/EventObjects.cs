@@ -123,7 +123,7 @@ public class EventObjects : MonoBehaviour {
 			}
 		}
 
-		hierarchy = 0;
+		hierarchy--;
 	}
 
 	public void SaveObjectPosition() {
@@ -168,6 +168,6 @@ public class EventObjects : MonoBehaviour {
 			}
 		}
 
-		hierarchy = 0;
+		hierarchy--;
 	}
 }

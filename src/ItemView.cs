@@ -100,7 +100,7 @@ public class ItemView : MonoBehaviour {
 
 				item.Rotate(-delta.y, delta.x, 0f);
 			}
-			else if (touch.phase == TouchPhase.Ended) {
+			else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 				isTouch = false;
 			}
         }      

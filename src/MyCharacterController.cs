@@ -171,6 +171,7 @@ public class MyCharacterController : MonoBehaviour {
         raycastResults.Clear();
         pointer.position = position;
         EventSystem.current.RaycastAll(pointer, raycastResults);
+        if (raycastResults.Count == 0) return;
         if (raycastResults[0].gameObject.name == leftKey.name || raycastResults[0].gameObject.name == rightKey.name ||
            raycastResults[0].gameObject.name == topKey.name || raycastResults[0].gameObject.name == bottomKey.name) {
             if (isMoveLeft || isMoveRight || isMoveTop || isMoveBottom) StopReady();
@@ -950,6 +951,7 @@ public class MyCharacterController : MonoBehaviour {
             long[] pattern = { 1500, 75, 200, 75 };
             Vibration.Vibrate(pattern, 0);
             hideTime = (float)rand.Next(5, 15);
+            hideElapsedTime = 0;
         }
         menu.controlPanel.SetActive(false);
         menu.hidePanel.SetActive(true);

@@ -156,6 +156,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
 
         if (sourcesBGM.Count > maxBGM)
         {
+            if (sourcesBGM[0] == this.source) EndFade(null);
+            Destroy(sourcesBGM[0]);
             sourcesBGM.RemoveAt(0);
         }
     }
@@ -189,9 +191,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         for (int i = 0; i < sourcesBGM.Count; i++)
         {
             AudioSource source = sourcesBGM[i];
-            this.source = source;
-            if (this.source.clip.name == name)
+            if (source.clip.name == name)
             {
+                EndFade(source);
+                this.source = source;
                 this.source.loop = isLoop;
                 if(isBGM){
                     // フェード代入
@@ -232,9 +235,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         for (int i = 0; i < sourcesBGM.Count; i++)
         {
             AudioSource source = sourcesBGM[i];
-            this.source = source;
-            if (this.source.clip.name == name)
+            if (source.clip.name == name)
             {
+                EndFade(source);
+                this.source = source;
                 // フェード代入
                 this.isFadeOut = isFadeOut;
                 this.fadeTime = fadeTime;
@@ -243,6 +247,19 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
                 return;
             }
         }
+    }
+
+    /// <summary>途中のフェードを終える(別の音のフェードはその音を仕上げてから)</summary>
+    private void EndFade(AudioSource next)
+    {
+        if ((isFadeIn || isFadeOut) && source != next)
+        {
+            source.volume = initVolume;
+            if (isFadeOut) source.Stop();
+        }
+        isFadeIn = false;
+        isFadeOut = false;
+        time = 0;
     }
 
     /// <summary>指定したオブジェクトの音楽停止</summary>

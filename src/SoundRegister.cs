@@ -9,15 +9,15 @@ public class SoundRegister : ConcurrentBehaviour
     private Dictionary<string, int> sounds;
     private List<string> names;
 
-    public void Load(Dictionary<string, int> sounds, List<string> names)
+    public async void Load(Dictionary<string, int> sounds, List<string> names)
     {
         this.sounds = sounds;
         this.names = names;
 
         Task task = Task.Factory.StartNew(() => ThreadLoad()); 
 
-        // Taskがすべて完了するまで待機
-        Task.WaitAll(task);
+        // Taskがすべて完了するまで待機(待つ間もメインスレッドは止めない)
+        await task;
 
         // ロード演出を止める
         FadeManager.Instance.StopNowLoading();

@@ -69,6 +69,15 @@ public class CutSceneTests : GameTest
     }
 
     [Fact]
+    public void AnIfEventPlaysTheOtherSceneFromItsFirstStep()
+    {
+        Start("heya");
+        Run("wait 1", "tap", "tap", "tap", "wait 0.5", "call CutScene SetStart IfEvent", "wait 0.5");
+        Assert.Equal((1, 1), (Flag("kenjiShown"), Flag("kenjiHelped")));
+        Assert.True(Player.isControl);
+    }
+
+    [Fact]
     public void AutoTextLetsTheScriptRunOn()
     {
         Start("heya");

@@ -137,6 +137,7 @@ public class GameWideTests : GameTest
 
         Run("call SoundManager PlayBGM room True", "call SoundManager PlayBGM eating False", "call SoundManager PlayBGM nightmare False");
         Assert.Equal(new[] { "eating", "nightmare" }, sound.GetSoundDataList().Select(d => d.sceneName == "TitleMenu" ? d.name : null));
+        Assert.Equal(2, sound.GetComponents<AudioSource>().Length);
         Run("call SoundManager Stop eating");
         sound.Stop("nightmare", true, 1);
         Run("wait 0.5");
@@ -149,6 +150,17 @@ public class GameWideTests : GameTest
         Assert.Equal(0.4f, sound.sourcesBGM[1].volume, 1);
         Run("wait 0.6");
         Assert.Equal(0.8f, sound.sourcesBGM[1].volume, 3);
+        AudioSource room = sound.sourcesBGM[1], nightmare = sound.sourcesBGM[0];
+        sound.Stop("room", true, 1);
+        Run("wait 0.5");
+        sound.PlayFadeBGM("nightmare", false, true, 1, 1);
+        Run("wait 1.1");
+        Assert.Equal((false, true, 1f), (room.isPlaying, nightmare.isPlaying, nightmare.volume));
+        sound.PlayFadeBGM("room", true, true, 1, 0.8f);
+        Run("wait 0.5");
+        sound.Stop("room", true, 1);
+        Run("wait 1.1");
+        Assert.False(room.isPlaying);
         sound.SetVolume("room", 0.3f);
         Assert.Equal(0.3f, sound.sourcesBGM[1].volume);
         sound.AllBGMVolume0();
@@ -166,8 +178,13 @@ public class GameWideTests : GameTest
         Dictionary<string, int> registered = new Dictionary<string, int>();
         FadeManager.Instance.NowLoading();
         Get<SoundRegister>("SoundRegister").Load(registered, new List<string> { "ok", "save" });
-        Assert.Equal(new[] { "ok", "save" }, registered.Keys);
+        for (int i = 0; i < 500 && Get<Text>("NowLoading").color.a != 0; i++)
+        {
+            System.Threading.Thread.Sleep(10);
+            Run("wait 0.01");
+        }
         Assert.Equal(0, Get<Text>("NowLoading").color.a);
+        Assert.Equal(new[] { "ok", "save" }, registered.Keys);
         Run("wait 1.6");
         Assert.Equal("FFFFFF00", ColorUtility.ToHtmlStringRGBA(Fade));
     }

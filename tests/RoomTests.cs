@@ -269,6 +269,9 @@ public class RoomTests : GameTest
         Assert.Equal("「なんとか逃げ切った……。　」", TextOf("Message"));
         Run("tap", "wait 0.5");
         Assert.Equal(1, Flag("FirstEncount"));
+        FadeManager.Instance.isChase = true;
+        Run("key Space", "wait 1");
+        Assert.True(Player.isHide && FadeManager.Instance.isChase);
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Unity エンジンの代役: フレームを進める本体 (生成・破棄・Awake/Start/Update・Invoke・コルーチン・シーン読み込み)
+// Unity エンジンの代役: フレームを進める本体 (生成・破棄・Awake/Start/Update・Invoke・コルーチン・await の続き・シーン読み込み)
 // ホスト (start program) と tests が Engine.Step と Engine.Reset を呼ぶ。
 using System;
 using System.Collections;
@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
@@ -22,6 +23,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static bool loading;
         static int frame;
+        static MainThreadContext context;
 
         /// <summary>ホスト用: 生きているすべてのオブジェクト (隠れたものも含む、作った順)</summary>
         public static IEnumerable<GameObject> Objects => objects.Where(g => !g.asset).ToList();
@@ -39,6 +41,7 @@ namespace UnityEngine
             Input.Clear();
             Physics2D.Clear();
             EventSystems.EventSystem.current = new EventSystems.EventSystem();
+            SynchronizationContext.SetSynchronizationContext(context = new MainThreadContext());
         }
 
         /// <summary>1 フレーム進める: ポインタ、Start、Update、Invoke、コルーチン、トリガー、破棄、シーン読み込み</summary>
@@ -73,6 +76,7 @@ namespace UnityEngine
                 if (co.done) coroutines.Remove(co);
             }
             Physics2D.Step();
+            context.Run();
             ProcessDestroyQueue();
             while (loads.Count > 0)
             {
@@ -151,6 +155,7 @@ namespace UnityEngine
                 else if (obj is Component c && !c.destroyed)
                 {
                     if (c is Behaviour b) Deactivate(b);
+                    if (c is AudioSource a) a.Stop();
                     c.destroyed = true;
                     c.gameObject.components.Remove(c);
                     if (c is MonoBehaviour m) scripts.Remove(m);
@@ -348,6 +353,24 @@ namespace UnityEngine
                     }
                     if (v != null) f.SetValue(target, v);
                 }
+            }
+        }
+    }
+
+    /// <summary>メインスレッドの SynchronizationContext: await の続きを次のフレームでメインスレッドに走らせる</summary>
+    sealed class MainThreadContext : SynchronizationContext
+    {
+        readonly Queue<(SendOrPostCallback callback, object state)> posts = new Queue<(SendOrPostCallback, object)>();
+
+        public override void Post(SendOrPostCallback d, object state) { lock (posts) posts.Enqueue((d, state)); }
+
+        internal void Run()
+        {
+            while (true)
+            {
+                (SendOrPostCallback callback, object state) post;
+                lock (posts) { if (posts.Count == 0) return; post = posts.Dequeue(); }
+                post.callback(post.state);
             }
         }
     }
