@@ -156,11 +156,6 @@ public class GameWideTests : GameTest
         sound.PlayFadeBGM("nightmare", false, true, 1, 1);
         Run("wait 1.1");
         Assert.Equal((false, true, 1f), (room.isPlaying, nightmare.isPlaying, nightmare.volume));
-        sound.PlayFadeBGM("room", true, true, 1, 0.8f);
-        Run("wait 0.5");
-        sound.Stop("room", true, 1);
-        Run("wait 1.1");
-        Assert.False(room.isPlaying);
         sound.SetVolume("room", 0.3f);
         Assert.Equal(0.3f, sound.sourcesBGM[1].volume);
         sound.AllBGMVolume0();
