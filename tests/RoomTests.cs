@@ -236,6 +236,11 @@ public class RoomTests : GameTest
         public override int Next(int maxValue) => 0;
     }
 
+    class Lowest : System.Random
+    {
+        public override int Next(int minValue, int maxValue) => minValue;
+    }
+
     [Fact]
     public void RandomChaseFromTheLockerBringsTheOwlFromBehindThePlayer()
     {
@@ -255,6 +260,7 @@ public class RoomTests : GameTest
     public void HidingInTheClosetOutlastsTheChaseAndLeavingEndsItWithFirstEncount()
     {
         Enter();
+        typeof(MyCharacterController).GetField("rand", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Player, new Lowest());
         FadeManager.Instance.isChase = true;
         Run("key A 2", "key Space", "wait 1");
         Assert.True(Player.isHide && Find("HidePanel").activeSelf);
