@@ -2,6 +2,7 @@
 // ホスト (start program) と tests が Engine.Step と Engine.Reset を呼ぶ。
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -360,18 +361,13 @@ namespace UnityEngine
     /// <summary>メインスレッドの SynchronizationContext: await の続きを次のフレームでメインスレッドに走らせる</summary>
     sealed class MainThreadContext : SynchronizationContext
     {
-        readonly Queue<(SendOrPostCallback callback, object state)> posts = new Queue<(SendOrPostCallback, object)>();
+        readonly ConcurrentQueue<(SendOrPostCallback callback, object state)> posts = new ConcurrentQueue<(SendOrPostCallback, object)>();
 
-        public override void Post(SendOrPostCallback d, object state) { lock (posts) posts.Enqueue((d, state)); }
+        public override void Post(SendOrPostCallback d, object state) => posts.Enqueue((d, state));
 
         internal void Run()
         {
-            while (true)
-            {
-                (SendOrPostCallback callback, object state) post;
-                lock (posts) { if (posts.Count == 0) return; post = posts.Dequeue(); }
-                post.callback(post.state);
-            }
+            while (posts.TryDequeue(out var post)) post.callback(post.state);
         }
     }
 
