@@ -231,7 +231,7 @@ public class CutScene : MonoBehaviour
                         {
                             string tag = cutScenes[i][ii][0];
 
-                            Play(tag, (List<string>)cutScenes[i][ii]);
+                            Play(tag, cutScenes[i][ii]);
                         }
                     }
                     catch (ArgumentOutOfRangeException e)
@@ -257,7 +257,7 @@ public class CutScene : MonoBehaviour
 
                 GetObject(enemyName).SetActive(true);
                 GetObject(enemyName).GetComponent<MyCharacterController>().SetDir(SingletonMonoBehaviour<FadeManager>.Instance.dir);
-                GetObject(enemyName).transform.localPosition = (Vector2)SingletonMonoBehaviour<FadeManager>.Instance.enemyPosition;
+                GetObject(enemyName).transform.localPosition = SingletonMonoBehaviour<FadeManager>.Instance.enemyPosition;
                 GetObject(enemyName).GetComponent<AILerp>().MoveStart();
                 SingletonMonoBehaviour<SoundManager>.Instance.PlaySE("roar2");
             }
@@ -267,8 +267,7 @@ public class CutScene : MonoBehaviour
         {
             rotateAroundObj.transform.RotateAround(new Vector3(aroundX, aroundY, aroundZ), rotateAroundObj.transform.forward, rotateAroundSpeed * Time.deltaTime);
 
-            Vector3 tempRotation = rotateAroundObj.transform.eulerAngles;
-            if (tempRotation.z <= rotateAroundTop && rotateAroundObj.transform.eulerAngles.z >= rotateAroundBottom)
+            if (rotateAroundObj.transform.eulerAngles.z <= rotateAroundTop && rotateAroundObj.transform.eulerAngles.z >= rotateAroundBottom)
             {
                 rotateAroundObj.transform.eulerAngles = new Vector3(0, 0, (rotateAroundTop + rotateAroundBottom) / 2);
                 isRotateAround = false;
@@ -505,8 +504,7 @@ public class CutScene : MonoBehaviour
                 SetItem(values);
                 break;
             case "SETACTIVE:":
-                GameObject obj = GetObject(values[1]);
-                obj.SetActive(bool.Parse(values[2]));
+                GetObject(values[1]).SetActive(bool.Parse(values[2]));
                 break;
             case "SETACTIVEALL:":
                 for (int i = 0; i < eventObjects.transform.childCount; i++)
@@ -552,9 +550,9 @@ public class CutScene : MonoBehaviour
                 }
                 break;
             case "IFEVENT+3:":
-                int value = int.Parse(values[2]);
-                int valueAdd = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] + SingletonMonoBehaviour<FlagManager>.Instance.flags[values[4]] + SingletonMonoBehaviour<FlagManager>.Instance.flags[values[5]];
-                if (value == valueAdd)
+                int expectedSum = int.Parse(values[2]);
+                int flagSum = SingletonMonoBehaviour<FlagManager>.Instance.flags[values[3]] + SingletonMonoBehaviour<FlagManager>.Instance.flags[values[4]] + SingletonMonoBehaviour<FlagManager>.Instance.flags[values[5]];
+                if (expectedSum == flagSum)
                 {
                     SetStart(values[1]);
                 }
@@ -564,9 +562,9 @@ public class CutScene : MonoBehaviour
 
                 for (int i = 2; i < values.Count; i++)
                 {
-                    int temp = i * 2 - 2;
+                    int labelIndex = i * 2 - 2;
 
-                    if (temp >= values.Count)
+                    if (labelIndex >= values.Count)
                     {
                         break;
                     }
@@ -575,11 +573,11 @@ public class CutScene : MonoBehaviour
                     button.SetActive(true);
 
                     button.GetComponent<Button>().onClick.RemoveAllListeners();
-                    button.GetComponent<Button>().onClick.AddListener(() => ChooseStart(values[temp + 1]));
+                    button.GetComponent<Button>().onClick.AddListener(() => ChooseStart(values[labelIndex + 1]));
 
                     Transform child = button.transform.GetChild(0);
                     Text txt = child.GetComponentInChildren<Text>();
-                    txt.text = values[temp];
+                    txt.text = values[labelIndex];
                 }
 
                 Message(int.Parse(values[1]), false);
@@ -613,12 +611,12 @@ public class CutScene : MonoBehaviour
                     GetObject("Result").GetComponent<Text>().text = "難易度\n" + SingletonMonoBehaviour<FlagManager>.Instance.saveData.difficulty + "\n\n\nクリアタイム\n" + clearTime;
 
 
-                    int value2 = SingletonMonoBehaviour<FlagManager>.Instance.flags["nakaniwa2Exit"];
+                    int exitFlag = SingletonMonoBehaviour<FlagManager>.Instance.flags["nakaniwa2Exit"];
 
                     GameObject endingTweet = GetObject("EndTweet");
                     Transform child = endingTweet.transform.GetChild(0);
                     Text txt = child.GetComponentInChildren<Text>();
-                    switch (value2)
+                    switch (exitFlag)
                     {
                         case 5:
                             endingPattern = "HAPPY END";
@@ -684,23 +682,23 @@ public class CutScene : MonoBehaviour
                     }
 
 
-                    float tempCellRMove;
+                    float maxMove;
                     if (tempXMove > tempYMove)
                     {
-                        tempCellRMove = tempXMove;
+                        maxMove = tempXMove;
                     }
                     else
                     {
-                        tempCellRMove = tempYMove;
+                        maxMove = tempYMove;
                     }
 
                     if (t <= -2)
                     {
-                        t = tempCellRMove / 0.5f * MyCharacterController.moveCellRun;
+                        t = maxMove / 0.5f * MyCharacterController.moveCellRun;
                     }
                     else if (t <= -1)
                     {
-                        t = tempCellRMove / 0.5f * MyCharacterController.moveCellWalk;
+                        t = maxMove / 0.5f * MyCharacterController.moveCellWalk;
                     }
 
                     iTween.MoveTo(Camera.main.gameObject, iTween.Hash("position", new Vector3(x, y, z), "time", t, "islocal", true, "easeType", easeType));
@@ -714,15 +712,15 @@ public class CutScene : MonoBehaviour
                     tempXMove = moveX >= 0 ? moveX : moveX * -1;
                     tempYMove = moveY >= 0 ? moveY : moveY * -1;
 
-                    tempCellRMove = tempXMove > tempYMove ? tempXMove : tempYMove;
+                    maxMove = tempXMove > tempYMove ? tempXMove : tempYMove;
 
                     if (t <= -2)
                     {
-                        t = tempCellRMove / 0.5f * MyCharacterController.moveCellRun;
+                        t = maxMove / 0.5f * MyCharacterController.moveCellRun;
                     }
                     else if (t <= -1)
                     {
-                        t = tempCellRMove / 0.5f * MyCharacterController.moveCellWalk;
+                        t = maxMove / 0.5f * MyCharacterController.moveCellWalk;
                     }
 
                     easeType = values[7];
@@ -872,15 +870,15 @@ public class CutScene : MonoBehaviour
                     tempXMove = moveX < 0 ? moveX * -1 : moveX;
                     tempYMove = moveY < 0 ? moveY * -1 : moveY;
 
-                    float tempCellRMove = tempXMove > tempYMove ? tempXMove : tempYMove;
+                    float maxMove = tempXMove > tempYMove ? tempXMove : tempYMove;
 
                     if (t <= -2)
                     {
-                        t = tempCellRMove / 0.5f * MyCharacterController.moveCellRun;
+                        t = maxMove / 0.5f * MyCharacterController.moveCellRun;
                     }
                     else if (t <= -1)
                     {
-                        t = tempCellRMove / 0.5f * MyCharacterController.moveCellWalk;
+                        t = maxMove / 0.5f * MyCharacterController.moveCellWalk;
                     }
 
                     easeType = values[6];
@@ -942,22 +940,22 @@ public class CutScene : MonoBehaviour
 
                     break;
                 case "CharaFixMove":
-                    float position = float.Parse(values[3]);
+                    float distance = float.Parse(values[3]);
                     t = float.Parse(values[4]);
 
                     switch (obj.GetComponent<MyCharacterController>().dirState)
                     {
                         case MyCharacterController.DirState.Left:
-                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(position, 0, t, bool.Parse(values[5]), "Left", "Left");
+                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(distance, 0, t, bool.Parse(values[5]), "Left", "Left");
                             break;
                         case MyCharacterController.DirState.Right:
-                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(position, 0, t, bool.Parse(values[5]), "Right", "Right");
+                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(distance, 0, t, bool.Parse(values[5]), "Right", "Right");
                             break;
                         case MyCharacterController.DirState.Top:
-                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(0, position, t, bool.Parse(values[5]), "Top", "Top");
+                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(0, distance, t, bool.Parse(values[5]), "Top", "Top");
                             break;
                         case MyCharacterController.DirState.Bottom:
-                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(0, position, t, bool.Parse(values[5]), "Bottom", "Bottom");
+                            obj.GetComponent<MyCharacterController>().SetEventMoveAdd(0, distance, t, bool.Parse(values[5]), "Bottom", "Bottom");
                             break;
                     }
                     break;
@@ -1037,11 +1035,11 @@ public class CutScene : MonoBehaviour
                     t = float.Parse(values[3]);
                     easeType = values[4];
 
-                    Vector3 tempV = tempObjPosition[obj.name];
-                    iTween.MoveTo(obj, iTween.Hash("position", new Vector3(tempV.x, tempV.y, tempV.z), "time", t, "islocal", true, "easeType", easeType));
+                    Vector3 savedPosition = tempObjPosition[obj.name];
+                    iTween.MoveTo(obj, iTween.Hash("position", new Vector3(savedPosition.x, savedPosition.y, savedPosition.z), "time", t, "islocal", true, "easeType", easeType));
 
-                    Vector3 tempV2 = tempObjRotation[obj.name];
-                    iTween.RotateTo(obj, iTween.Hash("rotation", new Vector3(tempV2.x, tempV2.y, tempV2.z), "time", t, "islocal", true, "easeType", easeType));
+                    Vector3 savedRotation = tempObjRotation[obj.name];
+                    iTween.RotateTo(obj, iTween.Hash("rotation", new Vector3(savedRotation.x, savedRotation.y, savedRotation.z), "time", t, "islocal", true, "easeType", easeType));
 
                     tempObjPosition.Remove(obj.name);
                     tempObjRotation.Remove(obj.name);
@@ -1178,21 +1176,21 @@ public class CutScene : MonoBehaviour
         return new Color32(r, g, b, a);
     }
 
-    private void UpdateFieldOfView(float tempFieldOfView)
+    private void UpdateFieldOfView(float fieldOfView)
     {
-        Camera.main.GetComponent<Camera>().fieldOfView = tempFieldOfView;
+        Camera.main.GetComponent<Camera>().fieldOfView = fieldOfView;
     }
 
-    GameObject GetObject(string value)
+    GameObject GetObject(string objectName)
     {
         GameObject obj = null;
 
         for (int i = 0; i < eventObjects.transform.childCount; i++)
         {
             GameObject child = eventObjects.transform.GetChild(i).gameObject;
-            if (child.name == value)
+            if (child.name == objectName)
             {
-                obj = child.gameObject;
+                obj = child;
             }
 
             if (obj == null && child.transform.childCount > 0)
@@ -1200,9 +1198,9 @@ public class CutScene : MonoBehaviour
                 for (int ii = 0; ii < child.transform.childCount; ii++)
                 {
                     GameObject child2 = child.transform.GetChild(ii).gameObject;
-                    if (child2.name == value)
+                    if (child2.name == objectName)
                     {
-                        obj = child2.gameObject;
+                        obj = child2;
                     }
 
                     if (obj != null)
@@ -1215,9 +1213,9 @@ public class CutScene : MonoBehaviour
                         for (int iii = 0; iii < child2.transform.childCount; iii++)
                         {
                             GameObject child3 = child2.transform.GetChild(iii).gameObject;
-                            if (child3.name == value)
+                            if (child3.name == objectName)
                             {
-                                obj = child3.gameObject;
+                                obj = child3;
                             }
 
                             if (obj != null)
