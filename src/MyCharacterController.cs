@@ -405,17 +405,16 @@ public class MyCharacterController : MonoBehaviour {
                 break;
         }
         if(equipItem != string.Empty && !isEventStart) {
-            string string1 = "ナレ,ナレ,"+ ItemManager.Instance.items[equipItem].name + "を使った。\\しかし何も起こらなかった。";
-            cutScene.Message(string1);
+            cutScene.Message("ナレ,ナレ,"+ ItemManager.Instance.items[equipItem].name + "を使った。\\しかし何も起こらなかった。");
         }
         isEventStart = false;
         menu.equipItem = string.Empty;
     }
 
-    public void SwitchRun(bool isRun) {
-        this.isRun = !isRun;
+    public void SwitchRun(bool wasRun) {
+        this.isRun = !wasRun;
         if (this.isRun) {
-            animator.speed = 2f;
+            animator.speed = MyCharacterController.animatorRunSpeed;
             if (walkButton != null) {
                 walkButton.SetActive(false);
                 runButton.SetActive(true);
@@ -433,7 +432,7 @@ public class MyCharacterController : MonoBehaviour {
     private void Move() {
         animator.enabled = true;
         if (isRun) {
-            animator.speed = 2f;
+            animator.speed = MyCharacterController.animatorRunSpeed;
         }
         else {
             animator.speed = MyCharacterController.animatorWalkSpeed;
@@ -748,7 +747,7 @@ public class MyCharacterController : MonoBehaviour {
 
         animator.enabled = true;
         if (isRun) {
-            animator.speed = 2f;
+            animator.speed = MyCharacterController.animatorRunSpeed;
         }
         else {
             animator.speed = MyCharacterController.animatorWalkSpeed;
@@ -806,7 +805,7 @@ public class MyCharacterController : MonoBehaviour {
         tempFixedMove = fixedMove;
         animator.enabled = true;
         if (isRun) {
-            animator.speed = 2f;
+            animator.speed = MyCharacterController.animatorRunSpeed;
         }
         else {
             animator.speed = MyCharacterController.animatorWalkSpeed;
@@ -1001,9 +1000,7 @@ public class MyCharacterController : MonoBehaviour {
         if (isEnemyAttack) {
             Vibration.Cancel();
             if (SoundManager.Instance.isVibrate) {
-            	float time = 1500f;
-                long milliSeconds = (long)time;
-                Vibration.Vibrate(milliSeconds);
+                Vibration.Vibrate(1500);
         	}
         }
         menu.Dead(isEnemyAttack);
