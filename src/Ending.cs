@@ -202,13 +202,13 @@ public class Ending : MonoBehaviour {
 		progress.SetActive(false);
 		yield return new WaitForSeconds(0.3F);
 
-		string tweet = successEscape + "\n" + time.text.ToString() + "\n" + tap.text.ToString() + "\n" 
-			+ rank.text.ToString() + "\n";
+		string shareText = successEscape + "\n" + time.text + "\n" + tap.text + "\n" 
+			+ rank.text + "\n";
 		string url = "https://play.google.com/store/apps/details?id=jp.lorvirex." + packageName + "\n#" + escapeGame;
 
 		#if UNITY_EDITOR
 		#elif UNITY_ANDROID
-		SocialConnector.Share(tweet, url, path);
+		SocialConnector.Share(shareText, url, path);
 		#endif
 	}
 }

@@ -36,7 +36,7 @@ public class Menu : MonoBehaviour
     private string path = string.Empty;
     private string escapeGame;
     private string tweet = string.Empty;
-    private int num;
+    private int nextAdViewIndex;
     private bool isEnemyAttack;
 
     private void Start()
@@ -76,12 +76,12 @@ public class Menu : MonoBehaviour
 
         nendAd.LoadAd();
 
-        Transform gameObjectList = GameObject.Find("EventObjects").transform;
-        for (int i = 0; i < gameObjectList.childCount; i++)
+        Transform eventObjects = GameObject.Find("EventObjects").transform;
+        for (int i = 0; i < eventObjects.childCount; i++)
         {
-            if (gameObjectList.GetChild(i).GetComponent<MyCharacterController>() && gameObjectList.GetChild(i).GetComponent<MyCharacterController>().isPlayer)
+            if (eventObjects.GetChild(i).GetComponent<MyCharacterController>() && eventObjects.GetChild(i).GetComponent<MyCharacterController>().isPlayer)
             {
-                player = gameObjectList.GetChild(i).gameObject;
+                player = eventObjects.GetChild(i).gameObject;
                 break;
             }
         }
@@ -120,7 +120,7 @@ public class Menu : MonoBehaviour
 
         for (int i = 0; i < nendAdView.Length; i++)
         {
-            if (i == num)
+            if (i == nextAdViewIndex)
             {
                 nendAdView[i].gameObject.SetActive(true);
             }
@@ -130,10 +130,10 @@ public class Menu : MonoBehaviour
             }
         }
 
-        num++;
-        if (num >= nendAdView.Length)
+        nextAdViewIndex++;
+        if (nextAdViewIndex >= nendAdView.Length)
         {
-            num = 0;
+            nextAdViewIndex = 0;
         }
 
         iTween.MoveTo(menuPanel, iTween.Hash("position", new Vector3(0, -250, 0), "time", 0.4f, "islocal", true, "easeType", "easeInOutQuad"));
@@ -203,8 +203,7 @@ public class Menu : MonoBehaviour
         itemPanel.SetActive(false);
         itemDetailPanel.SetActive(true);
         itemDetailName.text = item.name;
-        string itemDescription = item.description;
-        itemDetailDescription.text = itemDescription.Replace(("\\"), Environment.NewLine);
+        itemDetailDescription.text = item.description.Replace("\\", Environment.NewLine);
     }
 
     public void CloseItemDetail()
@@ -248,17 +247,17 @@ public class Menu : MonoBehaviour
 
     public void ItemCombination(string flagName)
     {
-        string flag1 = flagName + equipItem;
-        string flag2 = equipItem + flagName;
+        string pairKey = flagName + equipItem;
+        string reversedPairKey = equipItem + flagName;
 
         bool isExist = false;
 
         for (int i = 0; i < SingletonMonoBehaviour<ItemManager>.Instance.combinations.Count; i++)
         {
             List<string> combination = SingletonMonoBehaviour<ItemManager>.Instance.combinations[i];
-            string itemCbdination = combination[0] + combination[1];
+            string combinationKey = combination[0] + combination[1];
 
-            if (flag1 == itemCbdination || flag2 == itemCbdination)
+            if (pairKey == combinationKey || reversedPairKey == combinationKey)
             {
                 cutScene.SetCutSceneMessage("COMBINATION");
                 cutScene.SetStart("COMBINATION/" + combination[2]);
@@ -415,10 +414,10 @@ public class Menu : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        StartCoroutine(ShowIndicator(isDead));
+        StartCoroutine(WaitForScreenshot(isDead));
     }
 
-    private IEnumerator ShowIndicator(bool isDead)
+    private IEnumerator WaitForScreenshot(bool isDead)
     {
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
@@ -439,7 +438,7 @@ public class Menu : MonoBehaviour
 
         if (isDead)
         {
-            StartCoroutine(HideIndicator());
+            StartCoroutine(ShowGameOverPanel());
         }
         else
         {
@@ -447,7 +446,7 @@ public class Menu : MonoBehaviour
         }
     }
 
-    private IEnumerator HideIndicator()
+    private IEnumerator ShowGameOverPanel()
     {
         yield return new WaitForSeconds(0.3f);
 
