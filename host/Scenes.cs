@@ -145,7 +145,7 @@ public static class Scenes
         DifficultyScreen screen = Obj("DifficultyScreen", canvas).AddComponent<DifficultyScreen>();
         screen.sceneName = FirstRoom;
         screen.choose = Ui("Choose", canvas, -302, 300);
-        Btn("Normal", canvas, 0, 300, "ふつう", () => screen.SetDifficulty(DifficultyScreen.nomal));
+        Btn("Normal", canvas, 0, 300, "ふつう", () => screen.SetDifficulty(DifficultyScreen.normal));
         Btn("Easy", canvas, 0, 0, "かんたん", () => screen.SetDifficulty(DifficultyScreen.easy));
         Btn("Start", canvas, 0, -400, "スタート", screen.GameStart);
         Btn("Back", canvas, -400, -800, "もどる", screen.Back);

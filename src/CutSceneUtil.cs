@@ -26,27 +26,27 @@ public static class CutSceneUtil {
 			List<string> column = new List<string>();
 			column.AddRange(lines[i].Split(comma, System.StringSplitOptions.RemoveEmptyEntries));
 
-			List<List<string>> res = new List<List<string>>();
+			List<List<string>> row = new List<List<string>>();
 
 			for (int j = 0; j < column.Count; j++) {
-				List<string> x = new List<string>();
-				string tmp = column[j];
+				List<string> entry = new List<string>();
+				string cell = column[j];
 				int startIndex = 0;
 
 				//まずは変数名→値の前までの文字列を取得
-				int index = tmp.IndexOf(colon) + 1;
-				string s1 = tmp.Substring(startIndex, index - startIndex);
-				x.Add(s1);
+				int index = cell.IndexOf(colon) + 1;
+				string key = cell.Substring(startIndex, index - startIndex);
+				entry.Add(key);
 
 				//次に値の文字列を取得（アンダーバーで区切られている想定。区切られていない場合は、startIndexからの文字列が自動で入る）
 				startIndex = index;
-				string s2 = tmp.Substring(startIndex);
+				string valueText = cell.Substring(startIndex);
 
-				x.AddRange(s2.Split(underbar, System.StringSplitOptions.RemoveEmptyEntries));
+				entry.AddRange(valueText.Split(underbar, System.StringSplitOptions.RemoveEmptyEntries));
 
-				res.Add(x);
+				row.Add(entry);
 			}
-			data.Add(res);
+			data.Add(row);
 		}
 
 		return data;
@@ -61,38 +61,35 @@ public static class CutSceneUtil {
 			List<string> column = new List<string>();
 			column.AddRange(lines[i].Split(comma, System.StringSplitOptions.RemoveEmptyEntries));
 
-			List<List<string>> res = new List<List<string>>();
+			List<List<string>> row = new List<List<string>>();
 			for (int j = 0; j < column.Count; j++) {
-				List<string> x = new List<string>();
-				string tmp = column[j];
+				List<string> entry = new List<string>();
+				string cell = column[j];
 				int startIndex = 0;
 
 				//まずは変数名→値の前までの文字列を取得
-				int index = tmp.IndexOf(colon) + 1;
-				string s1 = tmp.Substring(startIndex, index - startIndex);
-				x.Add(s1);
+				int index = cell.IndexOf(colon) + 1;
+				string key = cell.Substring(startIndex, index - startIndex);
+				entry.Add(key);
 
 				//次に値の文字列を取得（アンダーバーで区切られている想定。区切られていない場合は、startIndexからの文字列が自動で入る）
 				startIndex = index;
-				string s2 = tmp.Substring(startIndex);
+				string valueText = cell.Substring(startIndex);
 
-				x.AddRange(s2.Split(underbar, System.StringSplitOptions.RemoveEmptyEntries));
+				entry.AddRange(valueText.Split(underbar, System.StringSplitOptions.RemoveEmptyEntries));
 
-				res.Add(x);
+				row.Add(entry);
 			}
-			data.Add(res);
+			data.Add(row);
 		}
 
 		return data;
 	}
 
 	public static string[] GetDocumentData(string name) {
-		TextAsset textAsset = null;
-		textAsset = (TextAsset)Resources.Load("CutScenes/Document/" + name);
+		TextAsset textAsset = (TextAsset)Resources.Load("CutScenes/Document/" + name);
 
-		string[] lines = textAsset.text.Split(documentPage, System.StringSplitOptions.RemoveEmptyEntries);
-
-		return lines;
+		return textAsset.text.Split(documentPage, System.StringSplitOptions.RemoveEmptyEntries);
 	}
 
 	public static List<string> GetItemDetailText(string value) {

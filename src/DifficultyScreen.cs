@@ -3,18 +3,18 @@ using UnityEngine;
 public class DifficultyScreen : MonoBehaviour {
 
 	public string sceneName;
-	public static string nomal = "Normal";
+	public static string normal = "Normal";
 	public static string easy = "Easy";
 	public GameObject choose;
 
 	void Start() {
-		FlagManager.Instance.saveData.difficulty = nomal;
+		FlagManager.Instance.saveData.difficulty = normal;
 	}
 
 	public void SetDifficulty(string difficulty) {
 		SoundManager.Instance.PlaySE("ok");
 		FlagManager.Instance.saveData.difficulty = difficulty;
-		if(difficulty == nomal) {
+		if(difficulty == normal) {
 			choose.transform.localPosition = new Vector3(-302, 300, 0);        
         } else {
 			choose.transform.localPosition = new Vector3(-302, 0, 0);

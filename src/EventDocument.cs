@@ -139,14 +139,14 @@ public class EventDocument : MonoBehaviour {
 	private void SetValueChild(GameObject obj, float alpha) {
 		if (obj.transform.childCount > 0) {
 			for (int i = 0; i < obj.transform.childCount; ++i) {
-				Transform t1 = obj.transform.GetChild(i);
-				if (t1.gameObject.GetComponent<Text>()) {
-					Color color = t1.gameObject.GetComponent<Text>().color;
-					t1.gameObject.GetComponent<Text>().color = new Color(color.r, color.g, color.b, alpha);
+				Transform child = obj.transform.GetChild(i);
+				if (child.GetComponent<Text>()) {
+					Color color = child.GetComponent<Text>().color;
+					child.GetComponent<Text>().color = new Color(color.r, color.g, color.b, alpha);
 				}
 
-				if (t1.gameObject.transform.childCount > 0) {
-					SetValueChild(t1.gameObject, alpha);
+				if (child.childCount > 0) {
+					SetValueChild(child.gameObject, alpha);
 				}
             }
 		}

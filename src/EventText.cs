@@ -11,7 +11,7 @@ public class EventText : MonoBehaviour
     [SerializeField, Range(0.001f, 0.1f)]
     public float intervalForCharacterDisplay = 0.05f;
     private string currentText = string.Empty;
-    private float timeElapsed = 1f;
+    private float lineStartTime = 1f;
     private float timeUntilDisplay = 0;
     private int currentLine = 0;
     private int lastUpdateCharacter = -1;
@@ -39,7 +39,7 @@ public class EventText : MonoBehaviour
 
     public bool IsCompleteDisplayText
     {
-        get { return Time.time > timeElapsed + timeUntilDisplay; }
+        get { return Time.time > lineStartTime + timeUntilDisplay; }
     }
 
     // Use this for initialization
@@ -127,19 +127,18 @@ public class EventText : MonoBehaviour
     {
         currentLine = 0;
         this.isAutoNextLine = isAutoNextLine;
-        string[] v = values.ToArray();
-        List<string> tempList = new List<string>();
-        for (int i = 0; i < v.Length; i++)
+        List<string> pages = new List<string>();
+        for (int i = 0; i < values.Count; i++)
         {
-            string[] str = v[i].Split('\\');
+            string[] lines = values[i].Split('\\');
             string s = string.Empty;
-            for (int j = 0; j < str.Length; j++)
+            for (int j = 0; j < lines.Length; j++)
             {
-                s += str[j] + "\n";
+                s += lines[j] + "\n";
             }
-            tempList.Add(s);
+            pages.Add(s);
         }
-        scenarios = tempList.ToArray();
+        scenarios = pages.ToArray();
         TextStart();
     }
 
@@ -200,7 +199,7 @@ public class EventText : MonoBehaviour
                 timeUntilDisplay = 0;
             }
         }
-        int displayCharacterCount = (int)(Mathf.Clamp01((Time.time - timeElapsed) / timeUntilDisplay) * currentText.Length);
+        int displayCharacterCount = (int)(Mathf.Clamp01((Time.time - lineStartTime) / timeUntilDisplay) * currentText.Length);
         if (displayCharacterCount != lastUpdateCharacter)
         {
             uiText.text = currentText.Substring(0, displayCharacterCount);
@@ -217,7 +216,7 @@ public class EventText : MonoBehaviour
     {
         currentText = scenarios[currentLine];
         timeUntilDisplay = currentText.Length * intervalForCharacterDisplay;
-        timeElapsed = Time.time;
+        lineStartTime = Time.time;
         lastUpdateCharacter = -1;
     }
 

@@ -25,12 +25,12 @@ public static class MessageUtil
         for (int i = 0; currentPosition < text.Length; i++)
         {
             string message = string.Empty;
-            if (i >= 1 && isQuotes != false)
+            if (i >= 1 && isQuotes)
             {
-                int quotesOffset = 12;
-                if (text.Length >= currentPosition + quotesOffset)
+                int quotedLineLength = 12;
+                if (text.Length >= currentPosition + quotedLineLength)
                 {
-                    message = "　" + text.Substring(currentPosition, quotesOffset);
+                    message = "　" + text.Substring(currentPosition, quotedLineLength);
                 }
                 else
                 {
@@ -39,10 +39,10 @@ public static class MessageUtil
             }
             else
             {
-                int offset = 13;
-                if (text.Length >= currentPosition + offset)
+                int lineLength = 13;
+                if (text.Length >= currentPosition + lineLength)
                 {
-                    message = text.Substring(currentPosition, offset);
+                    message = text.Substring(currentPosition, lineLength);
                 }
                 else
                 {
@@ -53,9 +53,9 @@ public static class MessageUtil
             if (message.IndexOf("\\") != -1)
             {
                 string line = text.Substring(currentPosition, text.IndexOf("\\", currentPosition) - currentPosition);
-                currentPosition = text.IndexOf("\\", currentPosition) + ("\\").Length;
+                currentPosition = text.IndexOf("\\", currentPosition) + "\\".Length;
 
-                if (i >= 1 && isQuotes != false)
+                if (i >= 1 && isQuotes)
                 {
                     lineList.Add("　" + line + "\n");
                 }
@@ -79,7 +79,7 @@ public static class MessageUtil
             }
             else
             {
-                if (i >= 1 && isQuotes != false)
+                if (i >= 1 && isQuotes)
                 {
                     currentPosition += 12;
                 }
