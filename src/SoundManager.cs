@@ -12,7 +12,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
     
     public SaveManager saveManager;     // セーブデータ管理
 
-    private AudioSource source;     // サウンド
+    private AudioSource fadeSource;     // サウンド
 
     // 音量管理
     private bool isFadeIn;      // フェードインするかどうか
@@ -72,11 +72,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         // 音量を上げる(フェードイン)
         if (isFadeIn){
             time += Time.deltaTime;
-            source.volume = time / fadeTime * initVolume;
+            fadeSource.volume = time / fadeTime * initVolume;
 
             // フェードインが終わった時
             if (time >= fadeTime){
-                source.volume = initVolume;
+                fadeSource.volume = initVolume;
                 isFadeIn = false;
                 time = 0;
             }
@@ -85,13 +85,13 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
         // 音量を減らす(フェードアウト)
         if (isFadeOut){
             time += Time.deltaTime;
-            source.volume = (float)(1.0 - time / fadeTime) * initVolume;
+            fadeSource.volume = (float)(1.0 - time / fadeTime) * initVolume;
 
             // フェードアウトが終わった時
             if (time >= fadeTime){
-                source.volume = initVolume;
+                fadeSource.volume = initVolume;
                 isFadeOut = false;
-                source.Stop();
+                fadeSource.Stop();
                 time = 0;
             }
         }
@@ -101,7 +101,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
     /// <returns>今再生しているBGMの全リスト</returns>
     public List<BGMData> GetSoundDataList()
     {
-        List<BGMData> soundDataList = new List<BGMData>();
+        List<BGMData> playingList = new List<BGMData>();
         for (int i = 0; i < sourcesBGM.Count; i++)
         {
             // 再生中のサウンド以外はスキップ
@@ -110,10 +110,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
                 continue;
             }
 
-            soundDataList.Add(new BGMData(SceneManager.GetActiveScene().name, sourcesBGM[i].clip.name, sourcesBGM[i].volume, sourcesBGM[i].loop));
+            playingList.Add(new BGMData(SceneManager.GetActiveScene().name, sourcesBGM[i].clip.name, sourcesBGM[i].volume, sourcesBGM[i].loop));
         }
 
-        return soundDataList;
+        return playingList;
     }
 
     /// <summary>効果音再生</summary>
@@ -156,7 +156,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
 
         if (sourcesBGM.Count > maxBGM)
         {
-            if (sourcesBGM[0] == this.source) EndFade(null);
+            if (sourcesBGM[0] == fadeSource) EndFade(null);
             Destroy(sourcesBGM[0]);
             sourcesBGM.RemoveAt(0);
         }
@@ -194,17 +194,17 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
             if (source.clip.name == name)
             {
                 EndFade(source);
-                this.source = source;
-                this.source.loop = isLoop;
+                fadeSource = source;
+                fadeSource.loop = isLoop;
                 if(isBGM){
                     // フェード代入
                     this.isFadeIn = isFadeIn;
                     this.fadeTime = fadeTime;
                     initVolume = volume;
                 }else{
-                    this.source.volume = 0;
+                    fadeSource.volume = 0;
                 }
-                this.source.Play();
+                fadeSource.Play();
                 return;
             }
         }
@@ -238,12 +238,12 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
             if (source.clip.name == name)
             {
                 EndFade(source);
-                this.source = source;
+                fadeSource = source;
                 // フェード代入
                 this.isFadeOut = isFadeOut;
                 this.fadeTime = fadeTime;
-                initVolume = this.source.volume;
-                if(!isFadeOut) this.source.Stop();
+                initVolume = fadeSource.volume;
+                if(!isFadeOut) fadeSource.Stop();
                 return;
             }
         }
@@ -252,10 +252,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
     /// <summary>途中のフェードを終える(別の音のフェードはその音を仕上げてから)</summary>
     private void EndFade(AudioSource next)
     {
-        if ((isFadeIn || isFadeOut) && source != next)
+        if ((isFadeIn || isFadeOut) && fadeSource != next)
         {
-            source.volume = initVolume;
-            if (isFadeOut) source.Stop();
+            fadeSource.volume = initVolume;
+            if (isFadeOut) fadeSource.Stop();
         }
         isFadeIn = false;
         isFadeOut = false;
@@ -291,8 +291,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
     /// <summary>全BGMの音量0</summary>
     public void AllBGMVolume0(){
         for (int i = 0; i < sourcesBGM.Count; i++){
-            AudioSource source = sourcesBGM[i];
-            source.volume = 0;
+            sourcesBGM[i].volume = 0;
         }
     }
 
@@ -300,8 +299,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
     public void AllBGMVolume1(){
         for (int i = 0; i < sourcesBGM.Count; i++)
         {
-            AudioSource source = sourcesBGM[i];
-            source.volume = 1;
+            sourcesBGM[i].volume = 1;
         }
     }
 
@@ -309,8 +307,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager> {
     public void StopAllBGM(){
         for (int i = 0; i < sourcesBGM.Count; i++)
         {
-            AudioSource source = sourcesBGM[i];
-            source.Stop();
+            sourcesBGM[i].Stop();
         }
     }
 }

@@ -14,10 +14,8 @@ public class SoundRegister : ConcurrentBehaviour
         this.sounds = sounds;
         this.names = names;
 
-        Task task = Task.Factory.StartNew(() => ThreadLoad()); 
-
         // Taskがすべて完了するまで待機(待つ間もメインスレッドは止めない)
-        await task;
+        await Task.Factory.StartNew(() => ThreadLoad());
 
         // ロード演出を止める
         FadeManager.Instance.StopNowLoading();
