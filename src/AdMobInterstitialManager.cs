@@ -30,10 +30,9 @@ public class AdMobInterstitialManager : MonoBehaviour
 
 	public void RequestInterstitial()
 	{
-		string unit_id = AndroidInterstitialID;
 		// Each call replaces the field, so close handlers attached to the previous ad stay with
 		// that old instance.
-		interstitial = new InterstitialAd (unit_id);
+		interstitial = new InterstitialAd (AndroidInterstitialID);
 		AdRequest request = new AdRequest.Builder().Build();
 		interstitial.LoadAd(request);
 

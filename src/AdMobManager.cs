@@ -45,9 +45,8 @@ public class AdMobManager : SingletonMonoBehaviour<AdMobManager>
 	#region Banner callback handlers
 	public void RequestBanner()
 	{
-		string unit_id = AndroidBannerID;
 		// The banner uses the standard banner size and is placed at the top of the screen.
-		bannerView = new BannerView(unit_id, AdSize.Banner, AdPosition.Top);
+		bannerView = new BannerView(AndroidBannerID, AdSize.Banner, AdPosition.Top);
 		AdRequest request = new AdRequest.Builder().Build();
 
 		bannerView.AdLoaded += HandleAdLoaded;
@@ -69,13 +68,12 @@ public class AdMobManager : SingletonMonoBehaviour<AdMobManager>
 	
 	public void RequestInterstitial()
 	{
-		string unit_id = AndroidInterstitialID;
 		// The previous ad is destroyed here only when is_close_interstitial is set. The flag is
 		// cleared again once the new ad has been requested.
 		if (is_close_interstitial) {
 			interstitial.Destroy();
 		}
-		interstitial = new InterstitialAd (unit_id);
+		interstitial = new InterstitialAd (AndroidInterstitialID);
 		AdRequest request = new AdRequest.Builder().Build();
 		interstitial.LoadAd(request);
 		

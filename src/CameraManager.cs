@@ -10,7 +10,7 @@ public class CameraManager : MonoBehaviour
 {
     public Camera[] cams;
     public Camera mainCamera;
-    Camera tempCamera;
+    Camera cameraBeforeMenu;
     public Camera menuCamera;
     public string currentCameraName;
     
@@ -64,7 +64,7 @@ public class CameraManager : MonoBehaviour
             Camera cam = this.cams[i];
             // If several cameras are active, the last one in the array is remembered.
             if (cam.isActiveAndEnabled) {
-                this.tempCamera = cam;
+                this.cameraBeforeMenu = cam;
             }
             cam.gameObject.SetActive(false);
         }
@@ -72,13 +72,13 @@ public class CameraManager : MonoBehaviour
     }
     
     /// <summary>
-    /// Must follow MenuCamera, which is what sets tempCamera.
+    /// Must follow MenuCamera, which is what sets cameraBeforeMenu.
     /// </summary>
     public void BackMenuCamera()
     {
         this.menuCamera.gameObject.SetActive(false);
-        this.tempCamera.gameObject.SetActive(true);
-        this.mainCamera = this.tempCamera;
+        this.cameraBeforeMenu.gameObject.SetActive(true);
+        this.mainCamera = this.cameraBeforeMenu;
         this.currentCameraName = this.mainCamera.name;
     }
 }

@@ -7,7 +7,7 @@ public class GameController : MonoBehaviour
     public GameObject eventObjects;
     public float horizontalLimit = 16; //カメラ横
     public float verticalLimit = 20; //カメラ縦
-    private List<GameObject> list = new List<GameObject>();
+    private List<GameObject> spriteObjects = new List<GameObject>();
     private Vector3 position = new Vector3(0, 0, 0);
     // Use this for initialization
     void Start()
@@ -16,7 +16,7 @@ public class GameController : MonoBehaviour
         {
             if (itemMap.transform.GetChild(i).GetComponent<SpriteRenderer>())
             {
-                list.Add(itemMap.transform.GetChild(i).gameObject);
+                spriteObjects.Add(itemMap.transform.GetChild(i).gameObject);
             }
         }
 
@@ -24,7 +24,7 @@ public class GameController : MonoBehaviour
         {
             if (eventObjects.transform.GetChild(i).GetComponent<SpriteRenderer>())
             {
-                list.Add(eventObjects.transform.GetChild(i).gameObject);
+                spriteObjects.Add(eventObjects.transform.GetChild(i).gameObject);
             }
         }
     }
@@ -38,29 +38,29 @@ public class GameController : MonoBehaviour
     //並び変え
     void Sort()
     {
-        list.Sort(Compare);
+        spriteObjects.Sort(Compare);
 
-        Vector2 a = Camera.main.transform.localPosition;
-        float right = a.x + horizontalLimit; //カメラ横の上限
-        float left = a.x - horizontalLimit; //カメラ横の下限
-        float top = a.y + verticalLimit; //カメラ縦の上限
-        float bottom = a.y - verticalLimit; //カメラ縦の下限
+        Vector2 cameraPosition = Camera.main.transform.localPosition;
+        float right = cameraPosition.x + horizontalLimit; //カメラ横の上限
+        float left = cameraPosition.x - horizontalLimit; //カメラ横の下限
+        float top = cameraPosition.y + verticalLimit; //カメラ縦の上限
+        float bottom = cameraPosition.y - verticalLimit; //カメラ縦の下限
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < spriteObjects.Count; i++)
         {
-            position.x = list[i].transform.localPosition.x;
-            position.y = list[i].transform.localPosition.y;
+            position.x = spriteObjects[i].transform.localPosition.x;
+            position.y = spriteObjects[i].transform.localPosition.y;
             position.z = -i * 0.01f;
-            list[i].transform.localPosition = position;
-            if (list[i].isStatic)
+            spriteObjects[i].transform.localPosition = position;
+            if (spriteObjects[i].isStatic)
             {
                 if (position.x >= left && position.x <= right && position.y >= bottom && position.y <= top)
                 {
-                    list[i].SetActive(true);
+                    spriteObjects[i].SetActive(true);
                 }
                 else
                 {
-                    list[i].SetActive(false);
+                    spriteObjects[i].SetActive(false);
                 }
             }
         }

@@ -67,8 +67,8 @@ public class GameTimer : SingletonMonoBehaviour<GameTimer>
 		StopTimer();
 	
 		// The cast drops fractions, so 3725.9 seconds shows as "01:02:05".
-		int totalTimeIntType = (int)totalTime;
-		TimeSpan timeSpan = new TimeSpan(0, 0, totalTimeIntType);
+		int totalSeconds = (int)totalTime;
+		TimeSpan timeSpan = new TimeSpan(0, 0, totalSeconds);
 		// 四捨五入されとるんかな？
 		return timeSpan.ToString();
 	}

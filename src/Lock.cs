@@ -35,9 +35,9 @@ public class Lock : MonoBehaviour {
         }
     }
 
-	public void SetNumber(int th, int num) {
+	public void SetNumber(int index, int digit) {
         //数値をセットしてロックをかける
-        numbers[th] = num;
+        numbers[index] = digit;
         string nums = string.Empty;
         for(int i = 0; i < numbers.Length; ++i) {
             nums += numbers[i];
@@ -45,11 +45,11 @@ public class Lock : MonoBehaviour {
         SingletonMonoBehaviour<FlagManager>.Instance.flags[flag] =  int.Parse(nums);
 
         // The answer check keeps leading zeros, e.g. "0742", although the flag stores 742.
-        string ans = string.Empty;
+        string entered = string.Empty;
         foreach (int n in numbers) {
-            ans += n.ToString();
+            entered += n.ToString();
         }
-        if (ans == answer) {
+        if (entered == answer) {
             cutScene.SetStart(cutSceneName);
         }
         else if (failedCutSceneName != string.Empty) {

@@ -20,9 +20,7 @@ public class SaveManager : MonoBehaviour {
 
         saveData.playerName = FlagManager.Instance.saveData.playerName;
 
-        System.DateTime dt = System.DateTime.Now;
-        string date = dt.ToString("yyyy/MM/dd  HH:mm");
-        saveData.dateTime = date;
+        saveData.dateTime = System.DateTime.Now.ToString("yyyy/MM/dd  HH:mm");
 
         saveData.gameTime = GameTimer.Instance.GetTotalTime();
         saveData.tapCount = GameTimer.Instance.tapCount;
@@ -121,8 +119,6 @@ public class SaveManager : MonoBehaviour {
         BinaryFormatter binaryFormatter = new BinaryFormatter();
         string savedata = PlayerPrefs.GetString(prefKey);
         MemoryStream memoryStream = new MemoryStream(System.Convert.FromBase64String(savedata));
-        var obj = (T)binaryFormatter.Deserialize(memoryStream);
-
-        return obj;
+        return (T)binaryFormatter.Deserialize(memoryStream);
     }
 }
