@@ -949,7 +949,7 @@ public class MyCharacterController : MonoBehaviour {
             SoundManager.Instance.StopAllBGM();
             long[] pattern = { 1500, 75, 200, 75 };
             Vibration.Vibrate(pattern, 0);
-            hideTime = (float)rand.Next(5, 15);
+            hideTime = rand.Next(5, 15);
             hideElapsedTime = 0;
         }
         menu.controlPanel.SetActive(false);
